@@ -54,7 +54,7 @@ while((line = Console.ReadLine()) != null){
 				break;
 		}
 	}
-	catch(Exception e) when (e is FormatException || e is IndexOutOfRangeException || e is ArgumentException || e is NullReferenceException){
+	catch(Exception){
 		Console.WriteLine("cannot read: " + line);
 	}
 }
