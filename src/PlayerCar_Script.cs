@@ -124,6 +124,7 @@ public class PlayerCar_Script : MonoBehaviour
 		AccelerateVal = 40;
 		
 		curentCoinsCount = 0;
+		timecount = 0;
 		
 		pos = new Vector2(20, 20);
 		size = new Vector2(80, 20);

@@ -320,7 +320,6 @@ public class PlayerCarTests
 
 	[Fact]
 	public void FinishCompletesTheLevel(){
-		PlayerCar_Script.timecount = 0;
 		scene.Run(1);
 		scene.Hit("finish");
 
@@ -334,14 +333,13 @@ public class PlayerCarTests
 
 	[Fact]
 	public void BestTimeIsKeptOnlyWhenFaster(){
-		PlayerCar_Script.timecount = 0;
 		PlayerPrefs.SetFloat("besttime", 0.5f);
 		scene.Run(1);
 		scene.Hit("finish");
 		Assert.Equal(0.5f, PlayerPrefs.GetFloat("besttime"));
 
+		// a new run of the level starts its time from 0
 		scene = new Scene();
-		PlayerCar_Script.timecount = 0;
 		PlayerPrefs.SetFloat("besttime", 5);
 		scene.Run(1);
 		scene.Hit("finish");
