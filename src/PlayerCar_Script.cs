@@ -134,9 +134,8 @@ public class PlayerCar_Script : MonoBehaviour
 		lastPosition=transform.position;
 		
 		AccrationBarStart = Screen.width * -0.375f;
-		float temp = AccrationBarStart;
 		Rect pixel = AccrationBar.pixelInset;
-		pixel.width = temp;
+		pixel.width = AccrationBarStart;
 		AccrationBar.pixelInset = pixel;
 		
 		// Layout is written for an 800x480 reference screen and scaled to the real one.
@@ -170,45 +169,36 @@ public class PlayerCar_Script : MonoBehaviour
 		forwardSpring.targetPosition = suspVal;
 		FrontLeftWheel.suspensionSpring = forwardSpring;         
 		
-		suspVal = ((1 - ((susValue + 1) / 10.0f)) / 10.0f);
-		
 		forwardSpring  = FrontRightWheel.suspensionSpring;
 		forwardSpring.targetPosition = suspVal;
 		FrontRightWheel.suspensionSpring = forwardSpring;
 		
-		suspVal = ((1 - ((susValue + 1) / 10.0f)) / 10.0f);
-
 		forwardSpring  = RearLeftWheel.suspensionSpring;
 		forwardSpring.targetPosition = suspVal;
 		RearLeftWheel.suspensionSpring = forwardSpring;
 		
-		suspVal = ((1 - ((susValue + 1) / 10.0f)) / 10.0f);
-
 		forwardSpring  = RearRightWheel.suspensionSpring;
 		forwardSpring.targetPosition = suspVal;
 		RearRightWheel.suspensionSpring = forwardSpring;
 		
 		// A higher tyre level gives a lower forward extremum slip. Level 4 gives 16 - 5*3 = 1, and
 		// level 0 gives 13. At level 5 or above the value reaches zero or goes negative.
-		float tempVal = (16 - (tyrValue + 1) * 3);
+		float slipVal = (16 - (tyrValue + 1) * 3);
 		
 		WheelFrictionCurve forwardFriction = FrontLeftWheel.forwardFriction;
-		forwardFriction.extremumSlip = tempVal;
+		forwardFriction.extremumSlip = slipVal;
 		FrontLeftWheel.forwardFriction = forwardFriction;		
 		
-		tempVal = (16 - (tyrValue + 1) * 3);
 		forwardFriction = FrontRightWheel.forwardFriction;
-		forwardFriction.extremumSlip = tempVal;
+		forwardFriction.extremumSlip = slipVal;
 		FrontRightWheel.forwardFriction = forwardFriction;     
 		
-		tempVal = (16 - (tyrValue + 1) * 3);
 		forwardFriction = RearLeftWheel.forwardFriction;
-		forwardFriction.extremumSlip = tempVal;
+		forwardFriction.extremumSlip = slipVal;
 		RearLeftWheel.forwardFriction = forwardFriction;
 		
-		tempVal = (16 - (tyrValue + 1) * 3);
 		forwardFriction = RearRightWheel.forwardFriction;
-		forwardFriction.extremumSlip = tempVal;
+		forwardFriction.extremumSlip = slipVal;
 		RearRightWheel.forwardFriction = forwardFriction;
 
 		
@@ -254,7 +244,7 @@ public class PlayerCar_Script : MonoBehaviour
 			
 			for(int i = 0; i <prefebsArray.Length; i++)
 			{
-				Instantiate(prefebsArray[i],new Vector3(transform.position.x,transform.position.y,transform.position.z), Quaternion.identity);
+				Instantiate(prefebsArray[i],transform.position, Quaternion.identity);
 				print("Walking to Platform...................");
 			}
 			
@@ -367,18 +357,16 @@ public class PlayerCar_Script : MonoBehaviour
 		}
 
 		if ( ( FrontRightWheel.motorTorque < 0) ) {
-	    	Rect temp1 = AccrationBar.pixelInset;
+	    	Rect pixel = AccrationBar.pixelInset;
 	    	// The bar starts at -0.375 of the screen width and grows toward 0 with the size of the
 	    	// torque, clamped at 0. On an 800 screen, a torque of 100 gives -300 + 160 = -140.
-	    	float accrationBarStat = ((AccrationBarStart+ (FrontRightWheel.motorTorque * (Screen.width * -0.002f))<=0)?(AccrationBarStart + (FrontRightWheel.motorTorque * (Screen.width * -0.002f))):0);
-		    temp1.width = accrationBarStat;
-		    AccrationBar.pixelInset = temp1;
+	    	pixel.width = ((AccrationBarStart+ (FrontRightWheel.motorTorque * (Screen.width * -0.002f))<=0)?(AccrationBarStart + (FrontRightWheel.motorTorque * (Screen.width * -0.002f))):0);
+		    AccrationBar.pixelInset = pixel;
 		}
 		else{
-			Rect temp= AccrationBar.pixelInset;
-			float accrationBarStat1 = ((AccrationBarStart + (FrontRightWheel.motorTorque * (Screen.width * 0.002f))<=0)?(AccrationBarStart + (FrontRightWheel.motorTorque * (Screen.width * 0.002f))):0);
-		    temp.width = accrationBarStat1;
-		    AccrationBar.pixelInset = temp;
+			Rect pixel = AccrationBar.pixelInset;
+			pixel.width = ((AccrationBarStart + (FrontRightWheel.motorTorque * (Screen.width * 0.002f))<=0)?(AccrationBarStart + (FrontRightWheel.motorTorque * (Screen.width * 0.002f))):0);
+		    AccrationBar.pixelInset = pixel;
 		    
 		}
 				
@@ -419,8 +407,7 @@ public class PlayerCar_Script : MonoBehaviour
  	public void FixedUpdate() {
 		
 		// Rigidbody speed in m/s times 2.237 gives mph. For example, 10 m/s shows as 22.
-		float tempSpeed = GetComponent<Rigidbody>().velocity.magnitude * 2.237f;
-		speed = (int)tempSpeed;
+		speed = (int)(GetComponent<Rigidbody>().velocity.magnitude * 2.237f);
 		speedText.text = speed.ToString();
 		
     }
@@ -512,10 +499,8 @@ public class PlayerCar_Script : MonoBehaviour
 		
 		else if ( col.transform.tag == "petrol" ) {
 			
-			int tempVal =  0;
-			
 			Rect pixel = petrolBar.pixelInset;
-			pixel.width = tempVal;
+			pixel.width = 0;
 			petrolBar.pixelInset = pixel;
 			// A normal petrol pickup resets torque to 500 plus the engine bonus. Any torque gained
 			// from boosts is lost.
@@ -526,11 +511,9 @@ public class PlayerCar_Script : MonoBehaviour
 		
 		else if ( col.transform.tag == "Petrolchek" ) {
 			
-			int tempVal1 =  0;
-			
-			Rect pixel1 = petrolBar.pixelInset;
-			pixel1.width = tempVal1;
-			petrolBar.pixelInset = pixel1;	
+			Rect pixel = petrolBar.pixelInset;
+			pixel.width = 0;
+			petrolBar.pixelInset = pixel;	
 			EngineTorque = 1000 + (engValue*50);
 			Destroy(col.gameObject);
 				
@@ -557,8 +540,8 @@ public class PlayerCar_Script : MonoBehaviour
 		else if(col.transform.tag == "Checkpoint" && col.transform.name == "Cube"+checpointCount){
 			checpointCount = checpointCount + 2;
 			Debug.Log("cube"+checpointCount);
-			GameObject tempcheckpoint =  GameObject.Find("Cube"+checpointCount);
-			Instantiate(coinsPrfeb, tempcheckpoint.transform.position , Quaternion.identity);
+			GameObject nextCheckpoint =  GameObject.Find("Cube"+checpointCount);
+			Instantiate(coinsPrfeb, nextCheckpoint.transform.position , Quaternion.identity);
 			Destroy(col.gameObject);
 		}
 			
