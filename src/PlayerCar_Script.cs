@@ -91,7 +91,7 @@ public class PlayerCar_Script : MonoBehaviour
 	public GameObject[] prefebsArray;
 	private bool createcharacter = false;
 	
-	internal bool tempFlag = true;
+	internal bool warningSoundReady = true;
 	internal int checpointCount = 2;
 	
 	public void Awake(){
@@ -284,14 +284,14 @@ public class PlayerCar_Script : MonoBehaviour
 					GameOver();
 				}
 			}
-		   	// tempFlag lets the warning sound play once each time the warning turns on. It is
+		   	// warningSoundReady lets the warning sound play once each time the warning turns on. It is
 		   	// re-armed only after the warning goes off.
-		   	if(petrolWarnning.active == true && tempFlag == true && Sound.is_Sound_On){
+		   	if(petrolWarnning.active == true && warningSoundReady == true && Sound.is_Sound_On){
 	   			GetComponent<AudioSource>().pitch = 1;
 			   	GetComponent<AudioSource>().PlayOneShot(petrolWarnningSound);
-			   	tempFlag =false;
+			   	warningSoundReady =false;
 			}
-			tempFlag = !petrolWarnning.active;	
+			warningSoundReady = !petrolWarnning.active;	
 			
 		}
 		
